@@ -1,0 +1,6 @@
+namespace PrintLogin.Properties
+{
+    internal sealed class Settings
+    {
+    }
+}
