@@ -46,6 +46,9 @@ namespace MLanguage
             string[] fileList;
             string strRow = "";
 
+            //路径分隔符改为本机的（Mono 下 "Lang\\TC" 才找得到）
+            DirectoryPath = DirectoryPath.Replace('\\', Path.DirectorySeparatorChar);
+
             //获得文件夹下的所有文件
             if (Directory.Exists(DirectoryPath)) fileList = Directory.GetFiles(DirectoryPath); else return 0;
 
