@@ -49,5 +49,23 @@ namespace installer
                 //ignore any failures
             }
         }
+
+        public override void Uninstall(IDictionary savedState)
+        {
+            base.Uninstall(savedState);
+
+            var targetDir = base.Context.Parameters["TARGETDIR"];
+            var programFile = Path.Combine(targetDir.TrimEnd('\\'), "PrintLogin.exe");
+
+            try
+            {
+                FirewallApp.AppFirewallException.DeleteWindowsFirewall("PrintLogin", programFile);
+            }
+            catch(Exception ex)
+            {
+                EventLog.WriteEntry("PrintLoginInstaller", "[" + programFile + "]" + Environment.NewLine + ex.ToString());
+                //ignore any failures
+            }
+        }
     }
 }

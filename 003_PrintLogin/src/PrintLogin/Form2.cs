@@ -44,11 +44,11 @@ namespace PrintLogin
             if (!Regex.IsMatch(txtProjectCode.Text.Trim(), @"^[0-9]+$"))
             {
                 MessageBox.Show(MLang.GetIDString("Msg16"), Text);
-                DialogResult = DialogResult.None;
                 return;
             }
             tmrCountdown.Stop();
             ProjectCode = txtProjectCode.Text.Trim();
+            DialogResult = DialogResult.OK;
         }
 
         #region "語言設定"
@@ -115,7 +115,6 @@ namespace PrintLogin
             // 
             // btnOK
             // 
-            this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(100, 68);
             this.btnOK.Name = "btnOK";
             this.btnOK.Size = new System.Drawing.Size(75, 23);
