@@ -96,7 +96,6 @@ namespace PrintLogin
             this.tsmiSettings.Tag = "Settings";
             this.tsmiSettings.Text = "&Settings...";
             this.tsmiSettings.Click += new System.EventHandler(this.tsmiSettings_Click);
-            this.tsmiSettings.Visible = false;
             // 
             // tsmiLogout
             // 
@@ -105,7 +104,6 @@ namespace PrintLogin
             this.tsmiLogout.Tag = "Logout";
             this.tsmiLogout.Text = "Log&out";
             this.tsmiLogout.Click += new System.EventHandler(this.tsmiLogout_Click);
-            this.tsmiLogout.Visible = false;
             // 
             // tsmiSep1
             // 
@@ -126,6 +124,7 @@ namespace PrintLogin
             this.ntfMinimize.Icon = ((System.Drawing.Icon)(resources.GetObject("ntfMinimize.Icon")));
             this.ntfMinimize.Text = "Print Login";
             this.ntfMinimize.Visible = true;
+            this.ntfMinimize.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.ntfMinimize_MouseDoubleClick);
             // 
             // tsmiSep2
             // 
