@@ -135,6 +135,20 @@ namespace Security.Tests
         }
 
         [Fact]
+        public void TrayDoubleClickOpensSettings()
+        {
+            using (var app = new App(English))
+            {
+                var tray = Field<NotifyIcon>(app.Form, "ntfMinimize");
+                var doubleClick = typeof(NotifyIcon).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                app.Form.BeginInvoke((MethodInvoker)(() => doubleClick.Invoke(tray, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) })));
+                Click(Dialog<SettingsForm>(), "btnCancel");
+                Until(() => !OpenForms().OfType<SettingsForm>().Any());
+                Assert.DoesNotContain("ProjectMode", app.Config);
+            }
+        }
+
+        [Fact]
         public void LanguageMenuSwitchesAndSaves()
         {
             using (var app = new App(""))
