@@ -44,11 +44,12 @@ namespace Security.Tests
                 Assert.Equal("alice;" + password, Reply(sent));
 
                 Assert.Equal("", Reply(Send("PCMLOGINOK03600alice")));
-                Assert.Contains("alice", Until(() => Field<NotifyIcon>(app.Form, "ntfMinimize").Text.Contains("alice") ? "alice" : null));
+                Until(() => Field<NotifyIcon>(app.Form, "ntfMinimize").Text.Contains("alice"));
                 Assert.Equal("alice;" + password, Reply(Send("PCMOPENWND000300Excel")));
 
                 app.Menu("tsmiLogout");
                 AnswerMessageBox("OK");
+                Until(() => !Field<NotifyIcon>(app.Form, "ntfMinimize").Text.Contains("alice"));
                 sent = Send("PCMOPENWND000300Excel");
                 Click(Dialog<Form1>(), "btnCancel");
                 Assert.Equal("CANCEL", Reply(sent));
@@ -99,6 +100,7 @@ namespace Security.Tests
                     Field<CheckBox>(settings, "chkApplyToAllJobs").Checked = true;
                 });
                 Click(settings, "btnOK");
+                Until(() => !Field<bool>(app.Form, "bSettingsFormVisible"));
                 Assert.Equal("alice;" + Global.EncryptText("pw") + ";123", Reply(Send("PCMOPENWPA000300Word")));
                 Assert.Contains("UseOriginalAccount=False", app.Config);
                 Assert.Contains("ProjectCode=123", app.Config);
