@@ -116,7 +116,7 @@ namespace Security.Tests
         }
 
         [Fact]
-        public void ConfirmAsksAndQuotaNoticesShow()
+        public void ConfirmFailureAndNoticeMessagesShow()
         {
             using (new App(English))
             {
@@ -133,6 +133,12 @@ namespace Security.Tests
                 Assert.Contains("Left: body unlimited, attachment 2 (limit unlimited/5, printed 2/3)", notice.Text);
                 Assert.Contains("This job: body 2, attachment 2 (1/1 x 2)", notice.Text);
                 Assert.Contains("exceeds your limit", notice.Text);
+
+                sent = Send("PCMLOGINFL");
+                AnswerMessageBox("OK");
+                Assert.Equal("", Reply(sent));
+                Assert.Equal("", Reply(Send("PCMLOGINPK03600bob")));
+                Assert.Contains("Login succeeded.", Until(() => OpenForms().OfType<NotifyWindow>().FirstOrDefault(n => n.Title.Contains("bob"))).Text);
             }
         }
 
