@@ -25,12 +25,15 @@ namespace Security.Tests
 
         public App(string config) : this(NewDir(config)) { }
 
+        static App()
+        {
+            Environment.SetEnvironmentVariable("PATH", Path.Combine(Root, "stubs", "net") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+        }
+
         public App(DirectoryInfo dir)
         {
             Dir = dir.FullName;
             Environment.CurrentDirectory = Dir;
-            var net = Path.Combine(Root, "stubs", "net");
-            Environment.SetEnvironmentVariable("PATH", net + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
             var created = new ManualResetEvent(false);
             ui = new Thread(() => { Form = new MainForm(); created.Set(); Application.Run(Form); });
             ui.SetApartmentState(ApartmentState.STA);
