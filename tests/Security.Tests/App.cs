@@ -35,10 +35,18 @@ namespace Security.Tests
             Dir = dir.FullName;
             Environment.CurrentDirectory = Dir;
             var created = new ManualResetEvent(false);
-            ui = new Thread(() => { Form = new MainForm(); created.Set(); Application.Run(Form); });
+            Exception failed = null;
+            ui = new Thread(() =>
+            {
+                try { Form = new MainForm(); }
+                catch (Exception e) { failed = e; }
+                created.Set();
+                if (failed == null) Application.Run(Form);
+            });
             ui.SetApartmentState(ApartmentState.STA);
             ui.Start();
             created.WaitOne();
+            if (failed != null) throw new Exception("MainForm failed to start", failed);
             Until(() => { try { new TcpClient("127.0.0.1", 38001).Close(); return true; } catch (SocketException) { return false; } });
         }
 
@@ -127,6 +135,7 @@ namespace Security.Tests
         {
             foreach (var dialog in OpenForms().Where(f => f != Form))
                 try { dialog.Invoke((MethodInvoker)dialog.Close); } catch (Exception) { }
+            Until(() => Form.IsHandleCreated);
             Form.Invoke((MethodInvoker)(() => Field<ToolStripItem>(Form, "tsmiExit").PerformClick()));
             Assert.True(ui.Join(20000), "PrintLogin did not exit");
         }

@@ -151,7 +151,7 @@ namespace Security.Tests
                 var doubleClick = typeof(NotifyIcon).GetMethod("OnMouseDoubleClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                 app.Form.BeginInvoke((MethodInvoker)(() => doubleClick.Invoke(tray, new object[] { new MouseEventArgs(MouseButtons.Left, 2, 0, 0, 0) })));
                 Click(Dialog<SettingsForm>(), "btnCancel");
-                Until(() => !OpenForms().OfType<SettingsForm>().Any());
+                Until(() => !Field<bool>(app.Form, "bSettingsFormVisible"));
                 Assert.DoesNotContain("ProjectMode", app.Config);
             }
         }
