@@ -127,9 +127,10 @@ namespace Security.Tests
                 AnswerMessageBox("No");
                 Assert.Equal("CANCEL", Reply(sent));
 
-                Assert.Equal("", Reply(Send("PCMCONFIRM2secret.doc;3;0;1;-1/0/1/5;2/3;1/1;1;1")));
+                var name = string.Concat(Enumerable.Repeat("機密報告", 25)) + ".doc"; // over 256 bytes
+                Assert.Equal("", Reply(Send("PCMCONFIRM2" + name + ";3;0;1;-1/0/1/5;2/3;1/1;1;1")));
                 var notice = Dialog<NotifyWindow>();
-                Assert.Equal("Print job: secret.doc", notice.Title);
+                Assert.Equal("Print job: " + name, notice.Title);
                 Assert.Contains("Left: body unlimited, attachment 2 (limit unlimited/5, printed 2/3)", notice.Text);
                 Assert.Contains("This job: body 2, attachment 2 (1/1 x 2)", notice.Text);
                 Assert.Contains("exceeds your limit", notice.Text);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -94,9 +95,13 @@ namespace PrintLogin {
 				ns = client.GetStream();
 				try {
 					int i = 0; 
-					i = ns.Read(bytes, 0, bytes.Length);
-					if(i > 0) {
-						inData = Encoding.UTF8.GetString(bytes, 0, i);
+					MemoryStream ms = new MemoryStream();
+					do { // 讀完已到達的訊息，再整段解碼
+						i = ns.Read(bytes, 0, bytes.Length);
+						ms.Write(bytes, 0, i);
+					} while(i > 0 && ns.DataAvailable);
+					if(ms.Length > 0) {
+						inData = Encoding.UTF8.GetString(ms.ToArray());
 						outData = DoMsgProcess(inData);
 						if(outData != "") {
 							write = System.Text.Encoding.UTF8.GetBytes(outData);

@@ -124,6 +124,7 @@ namespace PrintLogin
             cmdProcess.StartInfo.UseShellExecute = false;
             cmdProcess.StartInfo.CreateNoWindow = true;
             cmdProcess.Start();
+            cmdProcess.Dispose();
         }
 
         private static string QuoteArgument(string value)
