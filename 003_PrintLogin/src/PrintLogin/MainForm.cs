@@ -11,13 +11,8 @@ using System.ComponentModel;
 using System.Reflection;
 using MLanguage;
 using UIThread20DesktopHelper;
-using Application = System.Windows.Forms.Application;
-using MessageBox = System.Windows.Forms.MessageBox;
 using Timer = System.Timers.Timer;
-using Process = System.Diagnostics.Process;
-using ToolTipIcon = System.Windows.Forms.ToolTipIcon;
-using Port = PrintLogin.Properties.Settings;
-using Msg = PrintLogin.Properties.Resources;
+using PrintLogin.Properties;
 
 namespace PrintLogin
 {
@@ -98,7 +93,7 @@ namespace PrintLogin
             foreach (string Language in Languages)
             {
                 string LangName = Path.GetFileName(Language);
-                string LangCaption = Msg.ResourceManager.GetString(LangName);
+                string LangCaption = Resources.ResourceManager.GetString(LangName);
                 var tMenuItem = new ToolStripMenuItem();
                 tMenuItem.Name = LangName;
                 tMenuItem.Tag = LangName;
@@ -159,7 +154,7 @@ namespace PrintLogin
                     ServerThread.Start();
 
                     Ready = true;
-                    ntfMinimize.Icon = Msg.logo2;
+                    ntfMinimize.Icon = Resources.logo2;
                     SetNotifyIconText();
 
                     try
@@ -178,7 +173,7 @@ namespace PrintLogin
                     ServerThread.Join();
                     Ready = false;
                 }
-                ntfMinimize.Icon = Msg.logo2_offline;
+                ntfMinimize.Icon = Resources.logo2_offline;
                 SetNotifyIconText();
             }
         }

@@ -1,6 +1,0 @@
-namespace PrintLogin.Properties
-{
-    internal sealed class Settings
-    {
-    }
-}
