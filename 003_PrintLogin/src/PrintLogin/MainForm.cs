@@ -243,10 +243,10 @@ namespace PrintLogin
                 if (notifyTexts[i].Length > notifyTexts[longest].Length)
                     longest = i;
             }
-            SizeF notyfiySize = new SizeF();
+            SizeF notifySize = new SizeF();
             using (Graphics g = CreateGraphics())
             {
-                notyfiySize = g.MeasureString(notifyTexts[longest], Font);
+                notifySize = g.MeasureString(notifyTexts[longest], Font);
             }
 
             int nwWidth = 180;
@@ -254,15 +254,15 @@ namespace PrintLogin
             int nwFinalWidth = nwWidth + widthDifference;
 
             int nwHeight = 100;
-            int heightDefference = 20;
-            int nwFinalHeight = nwHeight + heightDefference;
+            int heightDifference = 20;
+            int nwFinalHeight = nwHeight + heightDifference;
 
-            if (notyfiySize.Width > nwWidth)
-                nwFinalWidth += (int)notyfiySize.Width - nwWidth;
+            if (notifySize.Width > nwWidth)
+                nwFinalWidth += (int)notifySize.Width - nwWidth;
 
             int nwAddedLine = notifyTexts.Length - 3;
             if (nwAddedLine > 0)
-                nwFinalHeight += (int)notyfiySize.Height * nwAddedLine;
+                nwFinalHeight += (int)notifySize.Height * nwAddedLine;
 
             ShowNotifyWindow(waitTime, notifyTitle, notifyText, notifyBackColor, nwFinalWidth, nwFinalHeight);
         }
@@ -277,7 +277,7 @@ namespace PrintLogin
             nw.WaitTime = nwWaitTime;
             nw.Notify();
         }
-        #endregion 功能区
+        #endregion 互动区
 
         #region MenuTrayIcon "相关"
 
@@ -369,7 +369,7 @@ namespace PrintLogin
         {
             SetLogoutDelegate();
         }
-        #endregion General "相关"
+        #endregion Timer "相关"
 
         #region Other "相关"
         private void MinimizeWindow()
