@@ -7,7 +7,6 @@ using System.Text;
 using System.Drawing;
 using System.Windows.Forms;
 
-using PrintLogin;
 using MLanguage;
 
 namespace PrintLogin {
@@ -120,19 +119,18 @@ namespace PrintLogin {
 
 		// 各訊息處理
 		private string DoMsgProcess(string message) {
-			string re = message;
 			string rtnMsg = "";
 
 			// 登入模式視窗訊息
-			if(re.StartsWith(OPEN_PREFIX) || re.StartsWith(OPENAD_PREFIX) || re.StartsWith(OPEN_PREFIX_P) || re.StartsWith(OPENAD_PREFIX_P)) {
-                if (re.Length >= (OPEN_PREFIX.Length + 6))
+			if(message.StartsWith(OPEN_PREFIX) || message.StartsWith(OPENAD_PREFIX) || message.StartsWith(OPEN_PREFIX_P) || message.StartsWith(OPENAD_PREFIX_P)) {
+                if (message.Length >= (OPEN_PREFIX.Length + 6))
                 {
 					// 換登入原因
-					int seconds = (Convert.ToInt32(re.Substring(OPEN_PREFIX.Length, 5)));
-					string cancelSpooler = re.Substring(OPEN_PREFIX.Length + 5, 1);
-                    string AppName = re.Substring(OPEN_PREFIX.Length + 6);
-					bool useAdvancedDlg = (re.StartsWith(OPENAD_PREFIX) || re.StartsWith(OPENAD_PREFIX_P)) ? true : false;
-                    bool notify = (re.StartsWith(OPEN_PREFIX_P) || re.StartsWith(OPENAD_PREFIX_P)) ? true : false;
+					int seconds = Convert.ToInt32(message.Substring(OPEN_PREFIX.Length, 5));
+					string cancelSpooler = message.Substring(OPEN_PREFIX.Length + 5, 1);
+                    string AppName = message.Substring(OPEN_PREFIX.Length + 6);
+					bool useAdvancedDlg = message.StartsWith(OPENAD_PREFIX) || message.StartsWith(OPENAD_PREFIX_P);
+                    bool notify = message.StartsWith(OPEN_PREFIX_P) || message.StartsWith(OPENAD_PREFIX_P);
 					
 					int lastSeconds = seconds;
 
@@ -196,37 +194,37 @@ namespace PrintLogin {
 				}
 			}
 			// 登入成功訊息
-			else if(re.StartsWith(LOGINOK_PREFIX) || re.StartsWith(LOGINOK_PREFIX_P)) {
-                if (re.Length >= (LOGINOK_PREFIX.Length + 5))
+			else if(message.StartsWith(LOGINOK_PREFIX) || message.StartsWith(LOGINOK_PREFIX_P)) {
+                if (message.Length >= (LOGINOK_PREFIX.Length + 5))
                 {
 					if(!IsLogin && IsSave) { // 第一次登入時判斷是否有登入帳號/密碼
 						IsSave = false;
-						if (re.Remove(0, LOGINOK_PREFIX.Length + 5) == LoginAccount)
+						if (message.Remove(0, LOGINOK_PREFIX.Length + 5) == LoginAccount)
 						{
 							IsLogin = true;
-							int logoutSecond = Convert.ToInt32(re.Substring(LOGINOK_PREFIX.Length, 5));
+							int logoutSecond = Convert.ToInt32(message.Substring(LOGINOK_PREFIX.Length, 5));
 							FireSetLogin(LoginAccount, logoutSecond);
 						}
 					} else if(IsLogin) { // 登入狀態時
-						int logoutSecond = Convert.ToInt32(re.Substring(LOGINOK_PREFIX.Length, 5));
+						int logoutSecond = Convert.ToInt32(message.Substring(LOGINOK_PREFIX.Length, 5));
 						FireSetLogin(LoginAccount, logoutSecond); // 重設 login
 					}
 
-                    if (re.StartsWith(LOGINOK_PREFIX_P))
-                        FireShowNotifyWindow(8000, String.Format(MLang.GetIDString("Msg17"), re.Remove(0, LOGINOK_PREFIX.Length + 5)), MLang.GetIDString("Msg15") + "\r\n\r\n"+ MLang.GetIDString("Msg30"), Color.LightCoral);
+                    if (message.StartsWith(LOGINOK_PREFIX_P))
+                        FireShowNotifyWindow(8000, String.Format(MLang.GetIDString("Msg17"), message.Remove(0, LOGINOK_PREFIX.Length + 5)), MLang.GetIDString("Msg15") + "\r\n\r\n"+ MLang.GetIDString("Msg30"), Color.LightCoral);
 				}
 			}
 			// 登入失敗訊息
-			else if(re.StartsWith(LOGINFL_PREFIX)) {
+			else if(message.StartsWith(LOGINFL_PREFIX)) {
 				MessageBox.Show(MLang.GetIDString("Msg09") + "\r\n" + MLang.GetIDString("Msg08"), MainForm.MainFormTitle);
 
 				if(IsLogin)
 					FireSetLogout();
 			}
 			// 列印份數/頁數確認、限制訊息
-			else if(re.StartsWith(CONFIRM_PREFIX)) {
+			else if(message.StartsWith(CONFIRM_PREFIX)) {
 				string showMode="";
-				string msg1 = re.Substring(CONFIRM_PREFIX.Length);
+				string msg1 = message.Substring(CONFIRM_PREFIX.Length);
                 if (msg1.Length > 2)
                 {
 					if(msg1.StartsWith("1") || msg1.StartsWith("2"))
@@ -271,11 +269,11 @@ namespace PrintLogin {
 				modiTimes++;
                 
 				// 一般文件使用
-				decimal lmPgDecPages = new decimal(0); // 限制列印份數或頁數
-				decimal realDecPages = new decimal(0); // 已列印份數或頁數
-				decimal leftDecPages = new decimal(0); // 尚可列印份數或頁數
-				decimal curDecPages = new decimal(0); // 本次列印份數或頁數
-				decimal ttlDecPages = new decimal(0); // 本次列印份數或頁數(含倍數)
+				decimal lmPgDecPages = 0m; // 限制列印份數或頁數
+				decimal realDecPages = 0m; // 已列印份數或頁數
+				decimal leftDecPages = 0m; // 尚可列印份數或頁數
+				decimal curDecPages = 0m; // 本次列印份數或頁數
+				decimal ttlDecPages = 0m; // 本次列印份數或頁數(含倍數)
 				if (listText == "1" || listText == "2") {
 					decimal.TryParse(lmPages, out lmPgDecPages);
 					decimal.TryParse(realPages, out realDecPages);
@@ -322,7 +320,7 @@ namespace PrintLogin {
 
 				// 組合訊息
 				string caption = String.Format(MLang.GetIDString("Msg17"), fileName);
-				string text = String.Format(MLang.GetIDString("Msg18"), MLang.GetIDString("Limit" + listText.ToString())) + "\r\n";
+				string text = String.Format(MLang.GetIDString("Msg18"), MLang.GetIDString("Limit" + listText)) + "\r\n";
 
 				if ((listText == "1") || (listText == "2"))
 				{
