@@ -29,10 +29,8 @@ namespace MLanguage
         /// <returns>返回对应字符串</returns>
         public static string GetMLangValue(string MLanguageName)
         {
-            string strReturnValue = "";
             ResourceManager rm = new ResourceManager("MLanguage.Resource1", Assembly.GetExecutingAssembly());
-            strReturnValue = rm.GetString(MLanguageName);
-            return strReturnValue;
+            return rm.GetString(MLanguageName);
         }
 
         /// <summary>
@@ -91,9 +89,7 @@ namespace MLanguage
         /// <returns></returns>
         public static string GetIDString(string StringID)
         {
-            string strReturnValue = "";
-
-            try { strReturnValue = alValue[alID.BinarySearch(StringID)].ToString(); return strReturnValue; } catch { return null; }
+            try { return alValue[alID.BinarySearch(StringID)].ToString(); } catch { return null; }
         }
 
     }

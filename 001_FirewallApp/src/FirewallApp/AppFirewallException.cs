@@ -8,7 +8,6 @@ namespace FirewallApp
         // Call This Method to Allow Program Using Windows Firewall
         public static void SetupWindowsFirewall(string appName, string appPath)
         {
-            bool xpOs = true;
             try
             {
                 if (isWinXP() == false)
@@ -27,7 +26,7 @@ namespace FirewallApp
                     objPolicy = (INetFwPolicy2)System.Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
                     objPolicy.Rules.Add(ObjFWRule);
                 }
-                else if (isWinXP() == xpOs)
+                else if (isWinXP())
                 {   
                     // FW for Win XP
                     Type objAPType = Type.GetTypeFromProgID("HNetCfg.FwAuthorizedApplication", false);
@@ -49,7 +48,6 @@ namespace FirewallApp
 
         public static void DeleteWindowsFirewall(string appName, string appPath)
         {
-            bool xpOs = true;
             try
             {
                 if (isWinXP() == false)
@@ -59,7 +57,7 @@ namespace FirewallApp
                     objPolicy = (INetFwPolicy2)System.Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
                     objPolicy.Rules.Remove(appName);
                 }
-                else if (isWinXP() == xpOs)
+                else if (isWinXP())
                 {   
                     // FW for Win XP
                     Type objFWType = Type.GetTypeFromProgID("HNetCfg.FwMgr", false);
