@@ -23,7 +23,7 @@ namespace FirewallApp
                     ObjFWRule.Profiles = int.MaxValue;
 
                     INetFwPolicy2 objPolicy;
-                    objPolicy = (INetFwPolicy2)System.Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
+                    objPolicy = (INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
                     objPolicy.Rules.Add(ObjFWRule);
                 }
                 else if (isWinXP())
@@ -54,7 +54,7 @@ namespace FirewallApp
                 {
                     //FW for Win 7
                     INetFwPolicy2 objPolicy;
-                    objPolicy = (INetFwPolicy2)System.Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
+                    objPolicy = (INetFwPolicy2)Activator.CreateInstance(Type.GetTypeFromProgID("HNetCfg.FwPolicy2"));
                     objPolicy.Rules.Remove(appName);
                 }
                 else if (isWinXP())

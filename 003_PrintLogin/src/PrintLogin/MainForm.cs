@@ -76,7 +76,7 @@ namespace PrintLogin
             if (sLang == "")
                 sLang = "TC";
 
-            MLanguage.MLang.LoadFile("Lang\\" + sLang);
+            MLang.LoadFile("Lang\\" + sLang);
             Lang();
 
             Hide();
@@ -325,7 +325,7 @@ namespace PrintLogin
 
             Global.SetArgumentConfig("argument.config", "Language", "Lang", sLang);
 
-            MLanguage.MLang.LoadFile("Lang\\" + sLang);
+            MLang.LoadFile("Lang\\" + sLang);
             Lang();
         }
 
@@ -335,7 +335,7 @@ namespace PrintLogin
             if (sLang == "")
                 sLang = "TC";
 
-            MLanguage.MLang.LoadFile("Lang\\" + sLang);
+            MLang.LoadFile("Lang\\" + sLang);
             Lang();
 
             foreach (ToolStripMenuItem menuItem in tsmiLanguage.DropDownItems)
